@@ -1,0 +1,234 @@
+using System.Windows.Forms;
+
+namespace LorveLix.Chinese.ISO14443A 
+{
+	public partial class Mifare_Desfire : System.Windows.Forms.Form
+	{
+		private System.Windows.Forms.TextBox textDesUid;
+		private System.Windows.Forms.Button btnGetUID;
+		private System.Windows.Forms.TextBox txtAppPwd;
+		private System.Windows.Forms.TabPage tabPicc;
+		private System.Windows.Forms.TabPage tabFile;
+		private System.Windows.Forms.ComboBox comAppId;
+		private System.Windows.Forms.Label label2;
+		private System.Windows.Forms.Button btnChkAppPwd;
+		private System.Windows.Forms.Label label3;
+		private System.Windows.Forms.ComboBox comPwdNum;
+		private System.Windows.Forms.TabPage tabPage1;
+		private System.Windows.Forms.TabControl tabControl1;
+		private System.Windows.Forms.TabPage tabPage2;
+		private System.Windows.Forms.TabPage tabPage3;
+		private System.Windows.Forms.TabPage tabPage4;
+		private System.Windows.Forms.TabControl tabControl2;
+		private System.Windows.Forms.TabPage tabPage6;
+		private System.Windows.Forms.Button btnAddStdFile;
+		private System.Windows.Forms.Label label16;
+		private System.Windows.Forms.TextBox txtFileSize;
+		private System.Windows.Forms.Label label18;
+		private System.Windows.Forms.Button button7;
+		private System.Windows.Forms.Button button8;
+		private System.Windows.Forms.Label label19;
+		private System.Windows.Forms.Label label20;
+		private System.Windows.Forms.Label label21;
+		private System.Windows.Forms.Button button9;
+		private System.Windows.Forms.Label label22;
+		private System.Windows.Forms.Label label23;
+		private System.Windows.Forms.Label label24;
+		private System.Windows.Forms.ComboBox comboBox9;
+		private System.Windows.Forms.ComboBox comboBox14;
+		private System.Windows.Forms.ComboBox comboBox15;
+		private System.Windows.Forms.ComboBox comboBox16;
+		private System.Windows.Forms.Label label25;
+		private System.Windows.Forms.Label label26;
+		private System.Windows.Forms.ComboBox comboBox17;
+		private System.Windows.Forms.Label label27;
+		private System.Windows.Forms.ComboBox comboBox18;
+		private System.Windows.Forms.Button button10;
+		private System.Windows.Forms.ComboBox comboBox19;
+		private System.Windows.Forms.Button button11;
+		private System.Windows.Forms.Label label28;
+		private System.Windows.Forms.ComboBox comboBox20;
+		private System.Windows.Forms.TextBox textBox3;
+		private System.Windows.Forms.Label label29;
+		private System.Windows.Forms.Label label32;
+		private System.Windows.Forms.Label label33;
+		private System.Windows.Forms.ComboBox cbChgSetting;
+		private System.Windows.Forms.ComboBox cbWRright;
+		private System.Windows.Forms.Label label30;
+		private System.Windows.Forms.Label label31;
+		private System.Windows.Forms.ComboBox cbWright;
+		private System.Windows.Forms.ComboBox cbRRight;
+		private System.Windows.Forms.Label label34;
+		private System.Windows.Forms.ComboBox cbCommSet;
+		private System.Windows.Forms.TextBox txtStdIdx;
+		private System.Windows.Forms.Label label14;
+		private System.Windows.Forms.Label label15;
+		private System.Windows.Forms.Label label17;
+		private System.Windows.Forms.ComboBox cbFileNo;
+		private System.Windows.Forms.Label label35;
+		private System.Windows.Forms.ComboBox cbStdFileNo;
+		private System.Windows.Forms.TextBox txtStdSize;
+		private System.Windows.Forms.TextBox txtMax;
+		private System.Windows.Forms.Label label36;
+		private System.Windows.Forms.TextBox txtStdContex;
+		private System.Windows.Forms.Button btnWriteStdFile;
+		private System.Windows.Forms.Button btnRead;
+		private System.Windows.Forms.Button button14;
+		private System.Windows.Forms.Button button15;
+		private System.Windows.Forms.TabControl tabControl3;
+		private System.Windows.Forms.TabPage tabPage7;
+		private System.Windows.Forms.TabPage tabPage8;
+		private System.Windows.Forms.Label label13;
+		private System.Windows.Forms.ComboBox cmbValuesFileCommSet;
+		private System.Windows.Forms.Label label37;
+		private System.Windows.Forms.Label label38;
+		private System.Windows.Forms.ComboBox cmbChange_ValuesFile;
+		private System.Windows.Forms.ComboBox cmbReadWrite_ValuesFile;
+		private System.Windows.Forms.Label label39;
+		private System.Windows.Forms.TextBox txtMinValue;
+		private System.Windows.Forms.Label label40;
+		private System.Windows.Forms.Button btnAddValueFile;
+		private System.Windows.Forms.ComboBox cmbWrite_ValuesFile;
+		private System.Windows.Forms.ComboBox cmbRead_ValuesFile;
+		private System.Windows.Forms.Label label41;
+		private System.Windows.Forms.Label label42;
+		private System.Windows.Forms.ComboBox cmbValuesFileNo;
+		private System.Windows.Forms.TextBox txtMaxValue;
+		private System.Windows.Forms.TextBox txtInitValue;
+		private System.Windows.Forms.Label label46;
+		private System.Windows.Forms.Label label45;
+		private System.Windows.Forms.TextBox textBox11;
+		private System.Windows.Forms.Label label47;
+		private System.Windows.Forms.TextBox textBox13;
+		private System.Windows.Forms.Label label49;
+		private System.Windows.Forms.TextBox textBox12;
+		private System.Windows.Forms.Label label48;
+		private System.Windows.Forms.TabPage tabPage9;
+		private System.Windows.Forms.TabPage tabPage10;
+		private System.Windows.Forms.Button btnGetValueFile;
+		private System.Windows.Forms.Button btnDebitValueFile;
+		private System.Windows.Forms.Button btnCreditValueFile;
+		private System.Windows.Forms.TabControl tabControl4;
+		private System.Windows.Forms.TabPage tabPage11;
+		private System.Windows.Forms.Button btnModPiccPsw;
+		private System.Windows.Forms.Button btnVerPiccPsw;
+		private System.Windows.Forms.TextBox txtPiccPsw;
+		private System.Windows.Forms.Label lblpsw;
+		private System.Windows.Forms.TabPage tabPage12;
+		private System.Windows.Forms.Button btnAddApp;
+		private System.Windows.Forms.Button button25;
+		private System.Windows.Forms.Button button26;
+		private System.Windows.Forms.ComboBox txtAppList;
+		private System.Windows.Forms.Button btnSetPswAttri;
+		private System.Windows.Forms.Button btnGetPswAttri;
+		private System.Windows.Forms.CheckBox ckbIsPswMod;
+		private System.Windows.Forms.CheckBox ckbIsPswAttrMod;
+		private System.Windows.Forms.CheckBox ckbIsGetApporPswAttri;
+		private System.Windows.Forms.CheckBox ckbIsDelorAddAppCheck;
+		private System.Windows.Forms.Label label65;
+		private System.Windows.Forms.Button btnGetInfo;
+		private System.Windows.Forms.Button button31;
+		private System.Windows.Forms.TextBox txtMsgShow;
+		private System.Windows.Forms.TabControl tabControl5;
+		private System.Windows.Forms.TabPage tabPage13;
+		private System.Windows.Forms.TabPage tabPage14;
+		private System.Windows.Forms.Button btnChgAppPwd;
+		private System.Windows.Forms.CheckBox ckGetAppSetAtri;
+		private System.Windows.Forms.CheckBox ckADchkPwd;
+		private System.Windows.Forms.CheckBox ckAppPwdChgble;
+		private System.Windows.Forms.CheckBox cbAppPwdAtriChgble;
+		private System.Windows.Forms.Button btnSetAppPwdAtrri;
+		private System.Windows.Forms.Button btnGetAppPwdAtrri;
+		private System.Windows.Forms.Label label4;
+		private System.Windows.Forms.Label label1;
+		private System.Windows.Forms.Label label5;
+		private System.Windows.Forms.NumericUpDown nUDchgPwdNum;
+		private System.Windows.Forms.Label label6;
+		private System.Windows.Forms.Button btnGetFiles;
+		private System.Windows.Forms.ComboBox cbFileId;
+		private System.Windows.Forms.Button btnDelFile;
+		private System.Windows.Forms.Button btnGetFileAttri;
+
+		private System.Windows.Forms.TabControl tabDesPicc;
+		private System.Windows.Forms.TextBox txtAppAdd;
+		private System.Windows.Forms.TextBox txtCommSetting;
+		private System.Windows.Forms.TextBox txtFileNums;
+		private System.Windows.Forms.Label label11;
+		private System.Windows.Forms.Label label10;
+		private System.Windows.Forms.Label label9;
+		private System.Windows.Forms.Label label8;
+		private System.Windows.Forms.Label txtPwdStatus;
+		private System.Windows.Forms.Label label12;
+		private System.Windows.Forms.Label label7;
+		private System.Windows.Forms.TextBox appMsgBox;
+
+		private System.Windows.Forms.Label txtAddFileStatus;
+		private System.Windows.Forms.Label label63;
+		private System.Windows.Forms.ComboBox comboBox_FileNO;
+		private System.Windows.Forms.Label label50;
+		private System.Windows.Forms.Button btnUpdateFileProperty;
+		private System.Windows.Forms.Button btnReadFileProperty;
+		private System.Windows.Forms.Label label51;
+		private System.Windows.Forms.TextBox txtSize;
+		private System.Windows.Forms.ComboBox cmbUpData;
+		private System.Windows.Forms.Label label55;
+		private System.Windows.Forms.ComboBox cmbReadWrite;
+		private System.Windows.Forms.ComboBox cmbEncryption;
+		private System.Windows.Forms.Label label54;
+		private System.Windows.Forms.Label label53;
+		private System.Windows.Forms.ComboBox cmbRead;
+		private System.Windows.Forms.ComboBox cmbWrite;
+		private System.Windows.Forms.Label label52;
+		private System.Windows.Forms.Panel panel2;
+		private System.Windows.Forms.TextBox txtMinValue_P;
+		private System.Windows.Forms.Label label56;
+		private System.Windows.Forms.TextBox txtMaxValue_P;
+		private System.Windows.Forms.Label label60;
+		private System.Windows.Forms.Label label62;
+		private System.Windows.Forms.ComboBox cmbRead_ValuesFile_P;
+		private System.Windows.Forms.Button btn_Change;
+		private System.Windows.Forms.ComboBox cmbWrite_ValuesFile_P;
+		private System.Windows.Forms.Label label59;
+		private System.Windows.Forms.Label label58;
+		private System.Windows.Forms.Button btn_Read_ValueFile;
+		private System.Windows.Forms.ComboBox cmbReadWrite_ValuesFile_P;
+		private System.Windows.Forms.Label label61;
+		private System.Windows.Forms.ComboBox cmbValuesFileCommSet_P;
+		private System.Windows.Forms.Label label57;
+		private System.Windows.Forms.ComboBox cmbChange_ValuesFile_P;
+		private System.Windows.Forms.Panel panel1;
+		private System.Windows.Forms.Label label71;
+		private System.Windows.Forms.ComboBox cmbFileNo;
+		private System.Windows.Forms.Button button1;
+		private System.Windows.Forms.Button button2;
+		private System.Windows.Forms.TextBox textBox1;
+		private System.Windows.Forms.ComboBox cmbUpData1;
+		private System.Windows.Forms.Label label67;
+		private System.Windows.Forms.ComboBox cmbReadWrite1;
+		private System.Windows.Forms.ComboBox cmbEncryption1;
+		private System.Windows.Forms.Label label68;
+		private System.Windows.Forms.Label label69;
+		private System.Windows.Forms.ComboBox cmbRead1;
+		private System.Windows.Forms.ComboBox cmbWrite1;
+		private System.Windows.Forms.Label label70;
+		private System.Windows.Forms.Label label64;
+		private System.Windows.Forms.Label label66;
+		private System.Windows.Forms.ComboBox cmb_fileNo;
+		private System.Windows.Forms.Label label43;
+
+		/// <summary>
+		/// Die verwendeten Ressourcen bereinigen.
+		/// </summary>
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				if (components != null) 
+				{
+					components.Dispose();
+				}
+			}
+			base.Dispose(disposing);
+		}
+	}
+}

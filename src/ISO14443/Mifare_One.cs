@@ -352,7 +352,7 @@ namespace LorveLix.Chinese.ISO14443A
 				if(success)
 				{
 					string strTagID = BitConverter.ToString(sTagID, 0, sTagID.Length).Replace("-",""); 
-					textBoxRes.Text = controlName["MSG_5","Mifare_One"] + strTagID;
+					textBoxRes.Text = controlName["MSG_6","Mifare_One"] + strTagID;
 					textBoxRes.Text += "\r\n"+controlName["MSG_7","Mifare_One"]+tagTypes.ToString();
 
 					string strKey = textBoxKey.Text.Trim();

@@ -109,6 +109,9 @@ namespace CeReader
         private static extern Int32 RF_ISO14443A_DESFIRE_AUTH(Int32 keyNo, Byte[] pwdData, Int32 pwdLen);
 
         [DllImport("DeviceAPI.dll")]
+        private static extern Int32 RF_ISO14443A_DESFIRE_ChangeKey(Int32 keyNo, Byte[] pwdData, Int32 pwdLen);
+
+        [DllImport("DeviceAPI.dll")]
         private static extern Int32 RF_ISO14443A_ul_write(Int32 iBlock, Byte[] pszData, Int32 iLenData);
 
         [DllImport("DeviceAPI.dll")]
@@ -159,7 +162,7 @@ namespace CeReader
         [DllImport("DeviceAPI.dll")]
         public static extern Int32 RF_ISO14443A_DESFIRE_GetKeySetting(Byte[] KeySetting, Byte[] KeyNums);
 
-        [DllImport("DeviceAPI.dll", EntryPoint = "RF_ISO14443A_DESFIRE_GetKeySetting")]
+        [DllImport("DeviceAPI.dll", EntryPoint = "RF_ISO14443A_DESFIRE_ChangeKeySetting")]
         public static extern Int32 ISO14443A_Desfire_changeKeySetting(Byte KeySetting);
 
         [DllImport("DeviceAPI.dll")]
@@ -210,8 +213,8 @@ namespace CeReader
                 if (FileAttriBuf[1] == 0x01)
                     _fileProperty.encryption = encryptionType.DES;
 
-                string read_Write = FileAttriBuf[2].ToString("x2");
-                string read_write = FileAttriBuf[3].ToString("x2");
+                string read_Write = FileAttriBuf[2].ToString("X2");
+                string read_write = FileAttriBuf[3].ToString("X2");
 
                 _fileProperty.ReadWritePermissions = read_Write.Substring(0, 1);
                 _fileProperty.Updata = read_Write.Substring(1, 1);
@@ -732,6 +735,22 @@ namespace CeReader
         public static bool VerifyDesPiccPsw(Int32 keyNo, Byte[] pwdData, Int32 pwdLen)
         {
             int flag = RF_ISO14443A_DESFIRE_AUTH(keyNo, pwdData, pwdLen);
+            if (flag == 0)
+                return true;
+            else
+                return false;
+        }
+
+        /// <summary>
+        /// 修改当前应用（或PICC）的密钥
+        /// </summary>
+        /// <param name="keyNo"></param>
+        /// <param name="pwdData"></param>
+        /// <param name="pwdLen"></param>
+        /// <returns></returns>
+        public static bool ChangeDesPsw(Int32 keyNo, Byte[] pwdData, Int32 pwdLen)
+        {
+            int flag = RF_ISO14443A_DESFIRE_ChangeKey(keyNo, pwdData, pwdLen);
             if (flag == 0)
                 return true;
             else

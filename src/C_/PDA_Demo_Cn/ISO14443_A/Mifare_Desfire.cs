@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
-using UIInfo;
 using LorveLix.Chinese.Barcode2D;
 
 namespace LorveLix.Chinese.ISO14443A
@@ -12,7 +11,7 @@ namespace LorveLix.Chinese.ISO14443A
     public partial class Mifare_Desfire : Form
     {
         private System.ComponentModel.IContainer components = null;
-        ControlName controlName = new ControlName();
+        UIInfo.ControlName controlName = new UIInfo.ControlName();
         public Mifare_Desfire()
         {
             InitializeComponent();
@@ -20,6 +19,30 @@ namespace LorveLix.Chinese.ISO14443A
         private void Mifare_Desfire_Load(object sender, EventArgs e)
         {
             comPwdNum.SelectedIndex = 0;
+        }
+
+        /// <summary>
+        /// 读取卡号并激活DESFire卡
+        /// </summary>
+        private void btnGetUID_Click(object sender, EventArgs e)
+        {
+            Byte[] uid = new Byte[1];
+            CeReader.RFID_14443A.tagType type = CeReader.RFID_14443A.tagType.Unknow;
+            if (!CeReader.RFID_14443A.GetTagID(ref uid, ref type))
+            {
+                textDesUid.Text = "No card!";
+                return;
+            }
+            textDesUid.Text = BitConverter.ToString(uid, 0, uid.Length).Replace("-", "");
+            CeReader.RFID_14443A.RatsAndPss();
+        }
+
+        /// <summary>
+        /// 取某一位的值（0或1）
+        /// </summary>
+        private int getIntegerSomeBit(byte value, int bit)
+        {
+            return (value >> bit) & 0x01;
         }
 
         /// <summary>
@@ -106,6 +129,18 @@ namespace LorveLix.Chinese.ISO14443A
        /// </summary>       
         private void btnModPiccPsw_Click(object sender, EventArgs e)
         {
+            Byte[] m_lReadBuf;
+            string strTemp = txtPiccPsw.Text.Trim();
+            if (string.IsNullOrEmpty(strTemp) || !CeReader.RFID_14443A.M1_GetBlockData(strTemp, out m_lReadBuf))
+            {
+                txtPwdStatus.Text = "Please input hex data.";
+                return;
+            }
+
+            if (CeReader.RFID_14443A.ChangeDesPsw(0x00, m_lReadBuf, m_lReadBuf.Length))
+                txtPwdStatus.Text = "Modification succeeded.";
+            else
+                txtPwdStatus.Text = "Modification failed.";
         }
 
         /// <summary>
@@ -127,17 +162,17 @@ namespace LorveLix.Chinese.ISO14443A
             else
                 ckbIsPswAttrMod.Checked = false;
 
-            if (getIntegerSomeBit(plAuthSet[0], 0) == 1)
+            if (getIntegerSomeBit(plAuthSet[0], 1) == 1)
                 ckbIsDelorAddAppCheck.Checked = true;
             else
                 ckbIsDelorAddAppCheck.Checked = false;
 
-            if (getIntegerSomeBit(plAuthSet[0], 0) == 1)
+            if (getIntegerSomeBit(plAuthSet[0], 2) == 1)
                 ckbIsGetApporPswAttri.Checked = true;
             else
                 ckbIsGetApporPswAttri.Checked = false;
 
-            if (getIntegerSomeBit(plAuthSet[0], 0) == 1)
+            if (getIntegerSomeBit(plAuthSet[0], 3) == 1)
                 ckbIsPswMod.Checked = true;
             else
                 ckbIsPswMod.Checked = false;
@@ -397,7 +432,7 @@ namespace LorveLix.Chinese.ISO14443A
         {
             try
             {
-                string selectedItem = txtAppList.Text.Trim();
+                string selectedItem = comAppId.Text.Trim();
                 Byte[] appid = new Byte[3];
                 string[] asTemp = new string[3];
                 bool bRet;
@@ -469,7 +504,19 @@ namespace LorveLix.Chinese.ISO14443A
         /// </summary>       
         private void btnChgAppPwd_Click(object sender, EventArgs e)
         {
+            Byte[] m_lBuf;
+            string str = txtAppPwd.Text.Trim();
+            if (string.IsNullOrEmpty(str) || !CeReader.RFID_14443A.M1_GetBlockData(str, out m_lBuf))
+            {
+                MessageBox.Show("Please input hex data.");
+                return;
+            }
 
+            Byte keyIndex = Convert.ToByte(comPwdNum.Text.Trim(), 16);
+            if (CeReader.RFID_14443A.ChangeDesPsw(keyIndex, m_lBuf, m_lBuf.Length))
+                MessageBox.Show("App password modification succeeded!");
+            else
+                MessageBox.Show("App password modification failed!");
         }
 
         /// <summary>
@@ -492,22 +539,22 @@ namespace LorveLix.Chinese.ISO14443A
             else
                 cbAppPwdAtriChgble.Checked = false;
 
-            if (getIntegerSomeBit(keyModeEnable[0], 0) == 1)
+            if (getIntegerSomeBit(keyModeEnable[0], 1) == 1)
                 ckADchkPwd.Checked = true;
             else
                 ckADchkPwd.Checked = false;
 
-            if (getIntegerSomeBit(keyModeEnable[0], 0) == 1)
+            if (getIntegerSomeBit(keyModeEnable[0], 2) == 1)
                 ckGetAppSetAtri.Checked = true;
             else
                 ckGetAppSetAtri.Checked = false;
 
-            if (getIntegerSomeBit(keyModeEnable[0], 0) == 1)
+            if (getIntegerSomeBit(keyModeEnable[0], 3) == 1)
                 ckAppPwdChgble.Checked = true;
             else
                 ckAppPwdChgble.Checked = false;
 
-            label5.Text = System.Text.Encoding.ASCII.GetString(keyVersionNum, 0, keyVersionNum.Length);
+            label5.Text = keyVersionNum[0].ToString("D2");
         }
 
 
@@ -697,7 +744,7 @@ namespace LorveLix.Chinese.ISO14443A
         /// </summary>      
         private void btnAddStdFile_Click(object sender, EventArgs e)
         {
-            if (cbFileNo.SelectedText == "")
+            if (cbFileNo.Text == "")
             {
                 MessageBox.Show("Please select the file number!");
                 return;
@@ -779,7 +826,7 @@ namespace LorveLix.Chinese.ISO14443A
                 return;
             }
 
-            byte lbFileId = Convert.ToByte(cbStdFileNo.SelectedItem.ToString());
+            byte lbFileId = Convert.ToByte(cbStdFileNo.SelectedItem.ToString(), 16);
 
             int nCommOffset = int.Parse(txtStdIdx.Text);
             int nCommMaxCnt = int.Parse(txtMax.Text);
@@ -810,7 +857,7 @@ namespace LorveLix.Chinese.ISO14443A
                 return;
             }
 
-            byte lbFileId = Convert.ToByte(cbStdFileNo.SelectedItem.ToString());
+            byte lbFileId = Convert.ToByte(cbStdFileNo.SelectedItem.ToString(), 16);
 
             int nCommOffset = int.Parse(txtStdIdx.Text);
 
@@ -883,12 +930,12 @@ namespace LorveLix.Chinese.ISO14443A
                 }
 
                 byte fileNo = Convert.ToByte(cmbFileNo.Text, 16);
-                byte encryption = (byte)cmbEncryption.SelectedIndex;
+                byte encryption = (byte)cmbEncryption1.SelectedIndex;
 
-                string ReadPermissions = cmbRead.Text.Trim();
-                string WritePermissions = cmbWrite.Text.Trim();
-                string ReadWritePermissions = cmbReadWrite.Text.Trim();
-                string Updata = cmbUpData.Text.Trim();
+                string ReadPermissions = cmbRead1.Text.Trim();
+                string WritePermissions = cmbWrite1.Text.Trim();
+                string ReadWritePermissions = cmbReadWrite1.Text.Trim();
+                string Updata = cmbUpData1.Text.Trim();
 
                 Byte nsReadPermissions = Convert.ToByte(ReadPermissions, 16);
                 Byte nsWritePermissions = Convert.ToByte(WritePermissions, 16);
@@ -914,9 +961,212 @@ namespace LorveLix.Chinese.ISO14443A
             {
                 MessageBox.Show(in_ex.Message);
             }
-
         }
 
+        /// <summary>
+        /// 用文件号列表填充下拉框
+        /// </summary>
+        private void fillFileNo(ComboBox box, List<String> fileNo)
+        {
+            box.Items.Clear();
+            for (int i = 0; i < fileNo.Count; i++)
+            {
+                box.Items.Add(fileNo[i]);
+            }
+        }
 
+        /// <summary>
+        /// 组合文件访问权限
+        /// </summary>
+        private byte[] getAccessRight(string ReadPermissions, string WritePermissions, string ReadWritePermissions, string ChangeSetting)
+        {
+            Byte nsReadPermissions = Convert.ToByte(ReadPermissions.Trim(), 16);
+            Byte nsWritePermissions = Convert.ToByte(WritePermissions.Trim(), 16);
+            Byte nsReadWritePermissions = Convert.ToByte(ReadWritePermissions.Trim(), 16);
+            Byte nsChangeSetting = Convert.ToByte(ChangeSetting.Trim(), 16);
+
+            byte[] nsAccessRight = new byte[2];
+            nsAccessRight[0] = BitConverter.GetBytes((nsReadWritePermissions << 4 & 0xf0) | (nsChangeSetting & 0x0f))[0];
+            nsAccessRight[1] = BitConverter.GetBytes((nsReadPermissions << 4 & 0xf0) | nsWritePermissions & 0x0f)[0];
+            return nsAccessRight;
+        }
+
+        private void cbStdFileNo_GotFocus(object sender, EventArgs e)
+        {
+            fillFileNo(cbStdFileNo, CeReader.RFID_14443A.GetFileID(1));
+        }
+
+        private void cmbFileNo_GotFocus(object sender, EventArgs e)
+        {
+            fillFileNo(cmbFileNo, CeReader.RFID_14443A.GetFileID(1));
+        }
+
+        /// <summary>
+        /// 显示所选文件的大小
+        /// </summary>
+        private void cbStdFileNo_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            CeReader.RFID_14443A.fileProperty attribute = default(CeReader.RFID_14443A.fileProperty);
+            if (cbStdFileNo.SelectedIndex >= 0 && CeReader.RFID_14443A.GetFileProperty(cbStdFileNo.SelectedItem.ToString(), ref attribute))
+            {
+                txtMax.Text = attribute.FileSize.ToString();
+            }
+        }
+
+        private void tabControl2_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (tabControl2.SelectedIndex == 0)
+                cbFileNo_GotFocus(sender, e);
+            else if (tabControl2.SelectedIndex == 1)
+                cbStdFileNo_GotFocus(sender, e);
+            else
+                cmbFileNo_GotFocus(sender, e);
+        }
+
+        private void cmbValuesFileNo_GotFocus(object sender, EventArgs e)
+        {
+            fillFileNo(cmbValuesFileNo, CeReader.RFID_14443A.GetFileNo());
+        }
+
+        private void comboBox_FileNO_GotFocus(object sender, EventArgs e)
+        {
+            fillFileNo(comboBox_FileNO, CeReader.RFID_14443A.GetFileID(2));
+        }
+
+        private void cmb_fileNo_GotFocus(object sender, EventArgs e)
+        {
+            fillFileNo(cmb_fileNo, CeReader.RFID_14443A.GetFileID(2));
+        }
+
+        /// <summary>
+        /// 添加变量文件
+        /// </summary>
+        private void btnAddValueFile_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                Byte nsFileId = Convert.ToByte(cmbValuesFileNo.Text.Trim(), 16);
+                Byte[] nsCommSet = BitConverter.GetBytes(cmbValuesFileCommSet.SelectedIndex);
+                Byte[] nsAccessRight = getAccessRight(cmbRead_ValuesFile.Text, cmbWrite_ValuesFile.Text, cmbReadWrite_ValuesFile.Text, cmbChange_ValuesFile.Text);
+
+                bool blRet = CeReader.RFID_14443A.AddValueFile(nsFileId, nsCommSet[0], nsAccessRight,
+                    Int32.Parse(txtMinValue.Text), Int32.Parse(txtMaxValue.Text), Int32.Parse(txtInitValue.Text));
+                if (blRet)
+                    MessageBox.Show("Value file adding succeeded!");
+                else
+                    MessageBox.Show("Value file adding failed!");
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// 读取余额
+        /// </summary>
+        private void button21_Click(object sender, EventArgs e)
+        {
+            if (comboBox_FileNO.SelectedIndex < 0)
+            {
+                MessageBox.Show("Please select the file number!");
+                return;
+            }
+
+            Int32[] value = new Int32[1];
+            if (CeReader.RFID_14443A.GetValueFile(Convert.ToByte(comboBox_FileNO.Text, 16), value))
+                textBox11.Text = value[0].ToString();
+            else
+                MessageBox.Show("Reading failed!");
+        }
+
+        /// <summary>
+        /// 充值
+        /// </summary>
+        private void btnCreditValueFile_Click(object sender, EventArgs e)
+        {
+            if (comboBox_FileNO.SelectedIndex < 0)
+            {
+                MessageBox.Show("Please select the file number!");
+                return;
+            }
+
+            if (CeReader.RFID_14443A.CreditValueFile(Convert.ToByte(comboBox_FileNO.Text, 16), Int32.Parse(textBox12.Text)))
+                button21_Click(sender, e);
+            else
+                MessageBox.Show("Recharge failed!");
+        }
+
+        /// <summary>
+        /// 扣款
+        /// </summary>
+        private void btnDebitValueFile_Click(object sender, EventArgs e)
+        {
+            if (comboBox_FileNO.SelectedIndex < 0)
+            {
+                MessageBox.Show("Please select the file number!");
+                return;
+            }
+
+            if (CeReader.RFID_14443A.DebitValueFile(Convert.ToByte(comboBox_FileNO.Text, 16), Int32.Parse(textBox13.Text)))
+                button21_Click(sender, e);
+            else
+                MessageBox.Show("Decrease failed!");
+        }
+
+        /// <summary>
+        /// 读变量文件权限
+        /// </summary>
+        private void btn_Read_ValueFile_Click(object sender, EventArgs e)
+        {
+            if (cmb_fileNo.SelectedIndex < 0)
+            {
+                MessageBox.Show("Please select the file number!");
+                return;
+            }
+
+            CeReader.RFID_14443A.fileProperty attribute = default(CeReader.RFID_14443A.fileProperty);
+            if (!CeReader.RFID_14443A.GetFileProperty(cmb_fileNo.SelectedItem.ToString(), ref attribute))
+            {
+                MessageBox.Show("Reading failed!");
+                return;
+            }
+
+            cmbRead_ValuesFile_P.SelectedItem = "0" + attribute.ReadPermissions;
+            cmbWrite_ValuesFile_P.SelectedItem = "0" + attribute.WritePermissions;
+            cmbReadWrite_ValuesFile_P.SelectedItem = "0" + attribute.ReadWritePermissions;
+            cmbChange_ValuesFile_P.SelectedItem = "0" + attribute.Updata;
+            cmbValuesFileCommSet_P.SelectedIndex = (int)attribute.encryption;
+            txtMinValue_P.Text = attribute.MinValue.ToString();
+            txtMaxValue_P.Text = attribute.MaxValue.ToString();
+        }
+
+        /// <summary>
+        /// 更新变量文件权限
+        /// </summary>
+        private void btn_Change_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                if (cmb_fileNo.SelectedIndex < 0)
+                {
+                    MessageBox.Show("Please select the file number!");
+                    return;
+                }
+
+                byte fileNo = Convert.ToByte(cmb_fileNo.Text, 16);
+                byte encryption = (byte)cmbValuesFileCommSet_P.SelectedIndex;
+                byte[] nsAccessRight = getAccessRight(cmbRead_ValuesFile_P.Text, cmbWrite_ValuesFile_P.Text, cmbReadWrite_ValuesFile_P.Text, cmbChange_ValuesFile_P.Text);
+
+                if (CeReader.RFID_14443A.ChangeFileSetting(fileNo, encryption, nsAccessRight))
+                    MessageBox.Show("Modification succeeded!");
+                else
+                    MessageBox.Show("Modification failed!");
+            }
+            catch (Exception in_ex)
+            {
+                MessageBox.Show(in_ex.Message);
+            }
+        }
     }
 }

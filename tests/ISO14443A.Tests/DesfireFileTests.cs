@@ -1,0 +1,115 @@
+using System.Linq;
+using System.Windows.Forms;
+using CeReader;
+using LorveLix.Chinese.ISO14443A;
+using Xunit;
+using static ISO14443A.Tests.DesfireTests;
+using static ISO14443A.Tests.Forms;
+
+namespace ISO14443A.Tests
+{
+    public class DesfireFileTests
+    {
+        static object[] Items(Form form, string box)
+        {
+            return Get<ComboBox>(form, box).Items.Cast<object>().ToArray();
+        }
+
+        [Fact]
+        public void DataFileCreatedWrittenAndReadBack_ItsPropertyChanges()
+        {
+            using (Mifare_Desfire form = OpenApp())
+            {
+                Page(form, 2, "tabControl1", 0);
+                Choose(form, "cbFileNo", "0A");
+                Set(form, "txtFileSize", "12");
+                Choose(form, "cbCommSet", "Transparent");
+                Choose(form, "cbRRight", "0E");
+                Choose(form, "cbWright", "0E");
+                Choose(form, "cbWRright", "00");
+                Choose(form, "cbChgSetting", "00");
+                Click(form, "btnAddStdFile");
+                Assert.Equal("----Standard file adding succeeded----", Text(form, "txtAddFileStatus"));
+                Assert.True(RFID_14443A.AddValueFile(3, 0, new byte[] { 0xEE, 0xEE }, 0, 10, 0));
+
+                Get<TabControl>(form, "tabControl2").SelectedIndex = 1;
+                Assert.Equal(new object[] { "0A" }, Items(form, "cbStdFileNo"));
+                Choose(form, "cbStdFileNo", "0A");
+                Assert.Equal("12", Text(form, "txtMax"));
+                Set(form, "txtStdContex", "Hello DESFir");
+                Click(form, "btnWriteStdFile");
+                Set(form, "txtStdContex", "");
+                Click(form, "btnRead");
+                Assert.Equal("Hello DESFir", Text(form, "txtStdContex"));
+
+                Get<TabControl>(form, "tabControl2").SelectedIndex = 2;
+                Choose(form, "cmbFileNo", "0A");
+                Click(form, "button2");
+                Assert.Equal("0E", Text(form, "cmbRead1"));
+                Assert.Equal("0E", Text(form, "cmbWrite1"));
+                Assert.Equal("00", Text(form, "cmbReadWrite1"));
+                Assert.Equal("12", Text(form, "textBox1"));
+
+                Choose(form, "cmbRead1", "01");
+                Click(form, "button1");
+                Choose(form, "cmbRead1", "0E");
+                Click(form, "button2");
+                Assert.Equal("01", Text(form, "cmbRead1"));
+            }
+        }
+
+        [Fact]
+        public void ValueFileCreditedAndDebited_LimitsRefuseAndKeepTheBalance()
+        {
+            using (Mifare_Desfire form = OpenApp())
+            {
+                Page(form, 2, "tabControl1", 1);
+                Raise(form, "cmbValuesFileNo_GotFocus");
+                Choose(form, "cmbValuesFileNo", "03");
+                Choose(form, "cmbValuesFileCommSet", "Transparent");
+                Choose(form, "cmbRead_ValuesFile", "0E");
+                Choose(form, "cmbWrite_ValuesFile", "0E");
+                Choose(form, "cmbReadWrite_ValuesFile", "0E");
+                Choose(form, "cmbChange_ValuesFile", "00");
+                Set(form, "txtMinValue", "0");
+                Set(form, "txtMaxValue", "1000");
+                Set(form, "txtInitValue", "100");
+                Click(form, "btnAddValueFile");
+
+                Get<TabControl>(form, "tabControl3").SelectedIndex = 1;
+                Raise(form, "comboBox_FileNO_GotFocus");
+                Choose(form, "comboBox_FileNO", "03");
+                Click(form, "btnGetValueFile");
+                Assert.Equal("100", Text(form, "textBox11"));
+                Set(form, "textBox12", "50");
+                Click(form, "btnCreditValueFile");
+                Assert.Equal("150", Text(form, "textBox11"));
+                Set(form, "textBox13", "30");
+                Click(form, "btnDebitValueFile");
+                Assert.Equal("120", Text(form, "textBox11"));
+
+                Set(form, "textBox13", "121");
+                Click(form, "btnDebitValueFile");
+                Set(form, "textBox12", "881");
+                Click(form, "btnCreditValueFile");
+                Set(form, "textBox11", "");
+                Click(form, "btnGetValueFile");
+                Assert.Equal("120", Text(form, "textBox11"));
+
+                Get<TabControl>(form, "tabControl3").SelectedIndex = 2;
+                Raise(form, "cmb_fileNo_GotFocus");
+                Choose(form, "cmb_fileNo", "03");
+                Click(form, "btn_Read_ValueFile");
+                Assert.Equal("0", Text(form, "txtMinValue_P"));
+                Assert.Equal("1000", Text(form, "txtMaxValue_P"));
+                Assert.Equal("0E", Text(form, "cmbWrite_ValuesFile_P"));
+
+                Choose(form, "cmbWrite_ValuesFile_P", "01");
+                Click(form, "btn_Change");
+                Choose(form, "cmbWrite_ValuesFile_P", "0E");
+                Click(form, "btn_Read_ValueFile");
+                Assert.Equal("01", Text(form, "cmbWrite_ValuesFile_P"));
+            }
+        }
+    }
+}

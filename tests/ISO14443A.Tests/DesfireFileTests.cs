@@ -15,20 +15,53 @@ namespace ISO14443A.Tests
             return Get<ComboBox>(form, box).Items.Cast<object>().ToArray();
         }
 
+        /// <summary>Creates a data file on File Ope → Data File → Create.</summary>
+        static void AddDataFile(Mifare_Desfire form, string fileNo, string size)
+        {
+            Page(form, 2, "tabControl1", 0);
+            Choose(form, "cbFileNo", fileNo);
+            Set(form, "txtFileSize", size);
+            Choose(form, "cbCommSet", "Transparent");
+            Choose(form, "cbRRight", "0E");
+            Choose(form, "cbWright", "0E");
+            Choose(form, "cbWRright", "00");
+            Choose(form, "cbChgSetting", "00");
+            Click(form, "btnAddStdFile");
+        }
+
+        [Fact]
+        public void AppFilePageListsDataFiles_GetShowsTheProperty_DeleteTakesTheFileOff()
+        {
+            using (Mifare_Desfire form = OpenApp())
+            {
+                AddDataFile(form, "03", "32");
+                AddDataFile(form, "05", "8");
+                Page(form, 1, "tabControl5", 1);
+                Click(form, "btnGetFiles");
+                Assert.Equal("Getting file ID succeeded!", Text(form, "appMsgBox"));
+                Assert.Equal(new object[] { "03", "05" }, Items(form, "cbFileId"));
+
+                Choose(form, "cbFileId", "03");
+                Click(form, "btnGetFileAttri");
+                Assert.Equal("Data Type:\r\nStandard data file\r\nCommunication Encryption:\r\nTransparent\r\nFile Size:\r\n32Bytes",
+                    Text(form, "appMsgBox"));
+
+                Choose(form, "cbFileId", "05");
+                Click(form, "btnDelFile");
+                Assert.Equal("File deleting succeeded!", Text(form, "appMsgBox"));
+                Assert.Equal(new object[] { "03" }, Items(form, "cbFileId"));
+                byte[] count = new byte[1];
+                Assert.True(RFID_14443A.getFileIds(count, new byte[60]));
+                Assert.Equal(1, count[0]);
+            }
+        }
+
         [Fact]
         public void DataFileCreatedWrittenAndReadBack_ItsPropertyChanges()
         {
             using (Mifare_Desfire form = OpenApp())
             {
-                Page(form, 2, "tabControl1", 0);
-                Choose(form, "cbFileNo", "0A");
-                Set(form, "txtFileSize", "12");
-                Choose(form, "cbCommSet", "Transparent");
-                Choose(form, "cbRRight", "0E");
-                Choose(form, "cbWright", "0E");
-                Choose(form, "cbWRright", "00");
-                Choose(form, "cbChgSetting", "00");
-                Click(form, "btnAddStdFile");
+                AddDataFile(form, "0A", "12");
                 Assert.Equal("----Standard file adding succeeded----", Text(form, "txtAddFileStatus"));
                 Assert.True(RFID_14443A.AddValueFile(3, 0, new byte[] { 0xEE, 0xEE }, 0, 10, 0));
 

@@ -322,8 +322,9 @@ namespace LorveLix.Chinese.ISO14443A
 		{
 			try
 			{
-				if((comboBoxSector.SelectedIndex==0)
+				if(((comboBoxSector.SelectedIndex==0)
 					&&(comboBoxBlock.SelectedIndex==0))
+					||(comboBoxBlock.SelectedIndex==comboBoxBlock.Items.Count-1))
 				{
 					MessageBox.Show(controlName["MSG_1","Mifare_One"]);
 					return;

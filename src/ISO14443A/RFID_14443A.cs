@@ -210,7 +210,7 @@ namespace CeReader
 
                 if (FileAttriBuf[1] == 0x00)
                     _fileProperty.encryption = encryptionType.Transparent;
-                if (FileAttriBuf[1] == 0x01)
+                if (FileAttriBuf[1] == 0x01 || FileAttriBuf[1] == 0x03)
                     _fileProperty.encryption = encryptionType.DES;
 
                 string read_Write = FileAttriBuf[2].ToString("X2");
@@ -595,7 +595,7 @@ namespace CeReader
             Int32 iRet = RF_ISO14443A_request_Ex(1, pszData);
             if (iRet == 0)
             {
-
+                type = tagType.Unknow;
                 //判断是否为ultra light卡
                 if (pszData[1] == 0x44 && pszData[2] == 0x00)
                 {

@@ -36,23 +36,27 @@ namespace ISO14443A.Tests
             {
                 AddDataFile(form, "03", "32");
                 AddDataFile(form, "05", "8");
+                Assert.True(RFID_14443A.addStdFile(7, 3, new byte[] { 0xEE, 0xEE }, 16));
                 Page(form, 1, "tabControl5", 1);
                 Click(form, "btnGetFiles");
                 Assert.Equal("Getting file ID succeeded!", Text(form, "appMsgBox"));
-                Assert.Equal(new object[] { "03", "05" }, Items(form, "cbFileId"));
+                Assert.Equal(new object[] { "03", "05", "07" }, Items(form, "cbFileId"));
 
                 Choose(form, "cbFileId", "03");
                 Click(form, "btnGetFileAttri");
                 Assert.Equal("Data Type:\r\nStandard data file\r\nCommunication Encryption:\r\nTransparent\r\nFile Size:\r\n32Bytes",
                     Text(form, "appMsgBox"));
+                Choose(form, "cbFileId", "07");
+                Click(form, "btnGetFileAttri");
+                Assert.Contains("\r\n(3)DES\r\n", Text(form, "appMsgBox"));
 
                 Choose(form, "cbFileId", "05");
                 Click(form, "btnDelFile");
                 Assert.Equal("File deleting succeeded!", Text(form, "appMsgBox"));
-                Assert.Equal(new object[] { "03" }, Items(form, "cbFileId"));
+                Assert.Equal(new object[] { "03", "07" }, Items(form, "cbFileId"));
                 byte[] count = new byte[1];
                 Assert.True(RFID_14443A.getFileIds(count, new byte[60]));
-                Assert.Equal(1, count[0]);
+                Assert.Equal(2, count[0]);
             }
         }
 
@@ -64,9 +68,10 @@ namespace ISO14443A.Tests
                 AddDataFile(form, "0A", "12");
                 Assert.Equal("----Standard file adding succeeded----", Text(form, "txtAddFileStatus"));
                 Assert.True(RFID_14443A.AddValueFile(3, 0, new byte[] { 0xEE, 0xEE }, 0, 10, 0));
+                Assert.True(RFID_14443A.addStdFile(0x0B, 3, new byte[] { 0xEE, 0xEE }, 16));
 
                 Get<TabControl>(form, "tabControl2").SelectedIndex = 1;
-                Assert.Equal(new object[] { "0A" }, Items(form, "cbStdFileNo"));
+                Assert.Equal(new object[] { "0A", "0B" }, Items(form, "cbStdFileNo"));
                 Choose(form, "cbStdFileNo", "0A");
                 Assert.Equal("12", Text(form, "txtMax"));
                 Set(form, "txtStdContex", "Hello DESFir");
@@ -88,6 +93,11 @@ namespace ISO14443A.Tests
                 Choose(form, "cmbRead1", "0E");
                 Click(form, "button2");
                 Assert.Equal("01", Text(form, "cmbRead1"));
+
+                Choose(form, "cmbFileNo", "0B");
+                Click(form, "button2");
+                Assert.Equal("3DES", Text(form, "cmbEncryption1"));
+                Assert.Equal("16", Text(form, "textBox1"));
             }
         }
 

@@ -57,6 +57,7 @@ namespace ISO14443A.Tests
 
         [Theory]
         [InlineData(0, 0, "00")]
+        [InlineData(1, 3, "00")]
         [InlineData(1, 0, "")]
         [InlineData(1, 0, "12G4")]
         public void RefusedWritesReachNoCard(int sector, int block, string input)

@@ -29,5 +29,16 @@ namespace ISO14443A.Tests
                 Assert.Equal("", Text(form, "textBoxRes"));
             }
         }
+
+        [Fact]
+        public void TagIdIsReadWhateverTypeTheCallerHolds()
+        {
+            Card("S50");
+            byte[] uid = null;
+            CeReader.RFID_14443A.tagType type = default(CeReader.RFID_14443A.tagType);
+            Assert.True(CeReader.RFID_14443A.GetTagID(ref uid, ref type));
+            Assert.Equal(CeReader.RFID_14443A.tagType.S50, type);
+            Assert.Equal("5A3C912E", System.BitConverter.ToString(uid).Replace("-", ""));
+        }
     }
 }

@@ -712,7 +712,7 @@ namespace LorveLix.Chinese.ISO14443A
 
                     if (buf[1] == 0x00)
                         encryType = "Transparent";
-                    if (buf[1] == 0x01)
+                    if (buf[1] == 0x01 || buf[1] == 0x03)
                         encryType = "(3)DES";
 
                     if (buf[0] == 0x00 || buf[0] == 0x01)

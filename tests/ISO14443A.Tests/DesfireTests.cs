@@ -132,7 +132,7 @@ namespace ISO14443A.Tests
                 Assert.Equal(new object[] { "112233", "445566" }, list.Items.Cast<object>());
 
                 list.SelectedItem = "112233";
-                Click(form, "button25");
+                Click(form, "btnDelApp");
                 Assert.Equal(new object[] { "445566" }, list.Items.Cast<object>());
                 Assert.Equal(new object[] { "445566" }, Get<ComboBox>(form, "comAppId").Items.Cast<object>());
             }

@@ -11,7 +11,7 @@ namespace ISO14443A.Tests
         {
             Card(card);
             Mifare_One form = Show(new Mifare_One());
-            Get<ComboBox>(form, "comboBox2").SelectedIndex = card == "S70" ? 1 : 0;
+            Get<ComboBox>(form, "comboBoxTagType").SelectedIndex = card == "S70" ? 1 : 0;
             Get<ComboBox>(form, "comboBoxSector").SelectedIndex = sector;
             Get<ComboBox>(form, "comboBoxBlock").SelectedIndex = block;
             return form;

@@ -109,7 +109,7 @@ namespace LorveLix.Chinese.ISO14443A
 			}
 		}
 
-		private void label1_ParentChanged(object sender, EventArgs e)
+		private void lblDesfire_ParentChanged(object sender, EventArgs e)
 		{
 		
 		}
@@ -266,7 +266,7 @@ namespace LorveLix.Chinese.ISO14443A
 			this.lblDesfire.Name = "lblDesfire";
 			this.lblDesfire.Size = new System.Drawing.Size(49, 20);
 			this.lblDesfire.Text = "Desfire";
-			this.lblDesfire.ParentChanged += new System.EventHandler(this.label1_ParentChanged);
+			this.lblDesfire.ParentChanged += new System.EventHandler(this.lblDesfire_ParentChanged);
 			// 
 			// btnDesfire
 			// 

@@ -116,8 +116,8 @@ namespace LorveLix.Chinese.ISO14443A
 		private System.Windows.Forms.Label lblpsw;
 		private System.Windows.Forms.TabPage tabPage12;
 		private System.Windows.Forms.Button btnAddApp;
-		private System.Windows.Forms.Button button25;
-		private System.Windows.Forms.Button button26;
+		private System.Windows.Forms.Button btnDelApp;
+		private System.Windows.Forms.Button btnGetApps;
 		private System.Windows.Forms.ComboBox txtAppList;
 		private System.Windows.Forms.Button btnSetPswAttri;
 		private System.Windows.Forms.Button btnGetPswAttri;
@@ -127,7 +127,7 @@ namespace LorveLix.Chinese.ISO14443A
 		private System.Windows.Forms.CheckBox ckbIsDelorAddAppCheck;
 		private System.Windows.Forms.Label label65;
 		private System.Windows.Forms.Button btnGetInfo;
-		private System.Windows.Forms.Button button31;
+		private System.Windows.Forms.Button btnFormat;
 		private System.Windows.Forms.TextBox txtMsgShow;
 		private System.Windows.Forms.TabControl tabControl5;
 		private System.Windows.Forms.TabPage tabPage13;

@@ -210,7 +210,7 @@ namespace LorveLix.Chinese.ISO14443A
 
         }
 
-        private void button26_Click(object sender, EventArgs e)
+        private void btnGetApps_Click(object sender, EventArgs e)
         {
             Byte[] buf = new Byte[1];
             Byte[] appIDs = new Byte[60];
@@ -253,7 +253,7 @@ namespace LorveLix.Chinese.ISO14443A
             }
         }
 
-        private void button25_Click(object sender, EventArgs e)
+        private void btnDelApp_Click(object sender, EventArgs e)
         {
             Byte[] buf = new Byte[1];
             Byte[] dataBuf = new Byte[60];
@@ -318,7 +318,7 @@ namespace LorveLix.Chinese.ISO14443A
             }
         }
 
-        private void button31_Click(object sender, EventArgs e)
+        private void btnFormat_Click(object sender, EventArgs e)
         {
 
         }
@@ -387,7 +387,7 @@ namespace LorveLix.Chinese.ISO14443A
             }
         }
 
-        private void button32_Click(object sender, EventArgs e)
+        private void btnGetInfo_Click(object sender, EventArgs e)
         {
             Byte[] piccInfo = new Byte[1 + 32 + 1 + 1];
             int moduleInfoLen = new int();
@@ -588,7 +588,7 @@ namespace LorveLix.Chinese.ISO14443A
             }
         }
 
-        private void button5_Click(object sender, EventArgs e)
+        private void btnGetFiles_Click(object sender, EventArgs e)
         {
             Byte[] buf = new Byte[1];
             Byte[] fileIDs = new Byte[60];
@@ -1065,7 +1065,7 @@ namespace LorveLix.Chinese.ISO14443A
         /// <summary>
         /// 读取余额
         /// </summary>
-        private void button21_Click(object sender, EventArgs e)
+        private void btnGetValueFile_Click(object sender, EventArgs e)
         {
             if (comboBox_FileNO.SelectedIndex < 0)
             {
@@ -1092,7 +1092,7 @@ namespace LorveLix.Chinese.ISO14443A
             }
 
             if (CeReader.RFID_14443A.CreditValueFile(Convert.ToByte(comboBox_FileNO.Text, 16), Int32.Parse(textBox12.Text)))
-                button21_Click(sender, e);
+                btnGetValueFile_Click(sender, e);
             else
                 MessageBox.Show("Recharge failed!");
         }
@@ -1109,7 +1109,7 @@ namespace LorveLix.Chinese.ISO14443A
             }
 
             if (CeReader.RFID_14443A.DebitValueFile(Convert.ToByte(comboBox_FileNO.Text, 16), Int32.Parse(textBox13.Text)))
-                button21_Click(sender, e);
+                btnGetValueFile_Click(sender, e);
             else
                 MessageBox.Show("Decrease failed!");
         }

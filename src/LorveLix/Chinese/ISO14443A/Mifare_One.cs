@@ -16,7 +16,7 @@ namespace LorveLix.Chinese.ISO14443A
 		private System.Windows.Forms.Label lblKey;
 		private System.Windows.Forms.TextBox textBoxKey;
 		private System.Windows.Forms.Label lblTagType;
-		private System.Windows.Forms.ComboBox comboBox2;
+		private System.Windows.Forms.ComboBox comboBoxTagType;
 		private System.Windows.Forms.Label lblSector;
 		private System.Windows.Forms.ComboBox comboBoxSector;
 		private System.Windows.Forms.Label lblBlock;
@@ -43,7 +43,7 @@ namespace LorveLix.Chinese.ISO14443A
 			UIInfo.GetControlName("RFID_HF_14443A", "Mifare_One");//填充UI信息
 			InitializationControlsName();//初始化Form中控件显示名称
 
-			comboBox2.SelectedIndex = 0;
+			comboBoxTagType.SelectedIndex = 0;
 			comboBoxKey.SelectedIndex = 0;
 			comboBoxBlock.SelectedIndex = 0;
 
@@ -77,7 +77,7 @@ namespace LorveLix.Chinese.ISO14443A
 			this.lblKey = new System.Windows.Forms.Label();
 			this.textBoxKey = new System.Windows.Forms.TextBox();
 			this.lblTagType = new System.Windows.Forms.Label();
-			this.comboBox2 = new System.Windows.Forms.ComboBox();
+			this.comboBoxTagType = new System.Windows.Forms.ComboBox();
 			this.lblSector = new System.Windows.Forms.Label();
 			this.comboBoxSector = new System.Windows.Forms.ComboBox();
 			this.lblBlock = new System.Windows.Forms.Label();
@@ -130,15 +130,15 @@ namespace LorveLix.Chinese.ISO14443A
 			this.lblTagType.Size = new System.Drawing.Size(72, 21);
 			this.lblTagType.Text = "Type";
 			// 
-			// comboBox2
+			// comboBoxTagType
 			// 
-			this.comboBox2.Items.Add("S50");
-			this.comboBox2.Items.Add("S70");
-			this.comboBox2.Location = new System.Drawing.Point(60, 1);
-			this.comboBox2.Name = "comboBox2";
-			this.comboBox2.Size = new System.Drawing.Size(56, 23);
-			this.comboBox2.TabIndex = 5;
-			this.comboBox2.SelectedIndexChanged += new System.EventHandler(this.comboBox1_SelectedIndexChanged);
+			this.comboBoxTagType.Items.Add("S50");
+			this.comboBoxTagType.Items.Add("S70");
+			this.comboBoxTagType.Location = new System.Drawing.Point(60, 1);
+			this.comboBoxTagType.Name = "comboBoxTagType";
+			this.comboBoxTagType.Size = new System.Drawing.Size(56, 23);
+			this.comboBoxTagType.TabIndex = 5;
+			this.comboBoxTagType.SelectedIndexChanged += new System.EventHandler(this.comboBoxTagType_SelectedIndexChanged);
 			// 
 			// lblSector
 			// 
@@ -246,7 +246,7 @@ namespace LorveLix.Chinese.ISO14443A
 			this.Controls.Add(this.lblBlock);
 			this.Controls.Add(this.comboBoxSector);
 			this.Controls.Add(this.lblSector);
-			this.Controls.Add(this.comboBox2);
+			this.Controls.Add(this.comboBoxTagType);
 			this.Controls.Add(this.lblTagType);
 			this.Controls.Add(this.textBoxKey);
 			this.Controls.Add(this.lblKey);
@@ -299,9 +299,9 @@ namespace LorveLix.Chinese.ISO14443A
 		}
   
 
-		private void comboBox1_SelectedIndexChanged(object sender, System.EventArgs e)
+		private void comboBoxTagType_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
-			if(comboBox2.Text.Equals("S50"))
+			if(comboBoxTagType.Text.Equals("S50"))
 			{
 				initSector(16);
 			}

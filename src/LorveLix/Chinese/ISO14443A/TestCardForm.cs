@@ -95,7 +95,7 @@ namespace LorveLix.Chinese.ISO14443A
             this.chkUninterrupted.Size = new System.Drawing.Size(100, 20);
             this.chkUninterrupted.TabIndex = 7;
             this.chkUninterrupted.Text = "Continuous";
-            this.chkUninterrupted.Click += new System.EventHandler(this.checkBox1_Click);
+            this.chkUninterrupted.Click += new System.EventHandler(this.chkUninterrupted_Click);
             // 
             // lblInterval
             // 
@@ -277,7 +277,7 @@ namespace LorveLix.Chinese.ISO14443A
             this.timerScan.Dispose();
         }
 
-        private void checkBox1_Click(object sender, EventArgs e)
+        private void chkUninterrupted_Click(object sender, EventArgs e)
         {
             if (chkUninterrupted.Checked == true)
             {

@@ -48,10 +48,10 @@ namespace CeReader
             public desfireFileType fileType;
             public UInt32 FileSize;
             public encryptionType encryption;
-            public string ReadPermissions;//readpemission
+            public string ReadPermissions;
             public string WritePermissions;
-            public string ReadWritePermissions;//readwrite
-            public string Updata;//efux
+            public string ReadWritePermissions;
+            public string ChangeSetting;
 
             public int MinValue;
             public int MaxValue;
@@ -191,10 +191,10 @@ namespace CeReader
         /// <returns></returns>
         public static bool GetFileProperty(string FileIdS, ref fileProperty _fileProperty)
         {
-            Byte FileNums = System.Convert.ToByte(FileIdS, 16);
+            Byte FileNo = System.Convert.ToByte(FileIdS, 16);
             Byte[] FileAttriBuf = new Byte[17];
             Byte[] sizeBuf = new byte[4];
-            bool flag = getFileSetting(FileNums, FileAttriBuf);
+            bool flag = getFileSetting(FileNo, FileAttriBuf);
             if (flag)
             {
                 if (FileAttriBuf[0] == 0x00)
@@ -213,14 +213,14 @@ namespace CeReader
                 if (FileAttriBuf[1] == 0x01 || FileAttriBuf[1] == 0x03)
                     _fileProperty.encryption = encryptionType.DES;
 
-                string read_Write = FileAttriBuf[2].ToString("X2");
-                string read_write = FileAttriBuf[3].ToString("X2");
+                string readWriteAndChange = FileAttriBuf[2].ToString("X2");
+                string readAndWrite = FileAttriBuf[3].ToString("X2");
 
-                _fileProperty.ReadWritePermissions = read_Write.Substring(0, 1);
-                _fileProperty.Updata = read_Write.Substring(1, 1);
+                _fileProperty.ReadWritePermissions = readWriteAndChange.Substring(0, 1);
+                _fileProperty.ChangeSetting = readWriteAndChange.Substring(1, 1);
 
-                _fileProperty.ReadPermissions = read_write.Substring(0, 1);
-                _fileProperty.WritePermissions = read_write.Substring(1, 1);
+                _fileProperty.ReadPermissions = readAndWrite.Substring(0, 1);
+                _fileProperty.WritePermissions = readAndWrite.Substring(1, 1);
 
                 if (FileAttriBuf[0] == 0x00 || FileAttriBuf[0] == 0x01)
                 {
@@ -514,7 +514,7 @@ namespace CeReader
         /// 卡模块
         /// </summary>
         /// <returns></returns>
-        public static bool freeMode()
+        public static bool freeModule()
         {
             return RF_ISO14443A_free();
         }
@@ -702,7 +702,6 @@ namespace CeReader
         /// <returns></returns>
         public static bool RatsAndPss()
         {
-            Byte[] pszData = new Byte[20];
             Int32 iRet = RF_ISO14443A_DESFIRE_RATPSS();
             if (iRet == 0)
             {
@@ -819,12 +818,12 @@ namespace CeReader
         /// <summary>
         /// 获取文件属性信息
         /// </summary>
-        /// <param name="FileNums"></param>
+        /// <param name="FileNo"></param>
         /// <param name="FileAttriBuf"></param>
         /// <returns></returns>
-        public static bool getFileSetting(Byte FileNums, Byte[] FileAttriBuf)
+        public static bool getFileSetting(Byte FileNo, Byte[] FileAttriBuf)
         {
-            int flag = RF_ISO14443A_DESFIRE_GetFileSetting(FileNums, FileAttriBuf);
+            int flag = RF_ISO14443A_DESFIRE_GetFileSetting(FileNo, FileAttriBuf);
             if (flag == 0)
                 return true;
             else

@@ -45,7 +45,7 @@ namespace LorveLix.Chinese.ISO14443A
 		}
         private void MainForm_Closed(object sender, EventArgs e)
 		{
-			CeReader.RFID_14443A.freeMode ();
+			CeReader.RFID_14443A.freeModule ();
 			GC.Collect ();
 		}
 

@@ -120,7 +120,7 @@ namespace LorveLix.Chinese.ISO14443A
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Message.ToString());
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -184,19 +184,19 @@ namespace LorveLix.Chinese.ISO14443A
         /// </summary>       
         private void btnSetPswAttri_Click(object sender, EventArgs e)
         {
-            int[] iPerMmr;
-            iPerMmr = new int[4];
+            int[] keySettingBits;
+            keySettingBits = new int[4];
             if (ckbIsPswAttrMod.Checked == true)
-                iPerMmr[0] = 1;
+                keySettingBits[0] = 1;
             if (ckbIsDelorAddAppCheck.Checked == true)
-                iPerMmr[1] = 1;
+                keySettingBits[1] = 1;
             if (ckbIsGetApporPswAttri.Checked == true)
-                iPerMmr[2] = 1;
+                keySettingBits[2] = 1;
             if (ckbIsPswMod.Checked == true)
-                iPerMmr[3] = 1;
+                keySettingBits[3] = 1;
 
             string strAtrri;
-            strAtrri = iPerMmr[3].ToString() + iPerMmr[2].ToString() + iPerMmr[1].ToString() + iPerMmr[0].ToString();
+            strAtrri = keySettingBits[3].ToString() + keySettingBits[2].ToString() + keySettingBits[1].ToString() + keySettingBits[0].ToString();
 
             int iRet = CeReader.RFID_14443A.ISO14443A_Desfire_changeKeySetting(Convert.ToByte(strAtrri, 2));
             if (iRet == 0)
@@ -215,7 +215,7 @@ namespace LorveLix.Chinese.ISO14443A
             Byte[] buf = new Byte[1];
             Byte[] appIDs = new Byte[60];
 
-            bool ret = new bool();
+            bool ret;
             try
             {
                 ret = CeReader.RFID_14443A.getApps(buf, appIDs);
@@ -229,7 +229,7 @@ namespace LorveLix.Chinese.ISO14443A
                     for (int i = 0; i < buf[0]; i++)
                     {
                         sID = str.Substring((i) * 6, 6);
-                        txtAppList.Items.Add(sID.ToString());
+                        txtAppList.Items.Add(sID);
                         if (i == 0)
                             txtAppList.SelectedIndex = 0;
                     }
@@ -237,7 +237,7 @@ namespace LorveLix.Chinese.ISO14443A
                     for (int i = 0; i < buf[0]; i++)
                     {
                         sID = str.Substring((i) * 6, 6);
-                        comAppId.Items.Add(sID.ToString());
+                        comAppId.Items.Add(sID);
                         if (i == 0)
                             comAppId.SelectedIndex = 0;
                     }
@@ -249,7 +249,7 @@ namespace LorveLix.Chinese.ISO14443A
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Message.ToString());
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -258,7 +258,7 @@ namespace LorveLix.Chinese.ISO14443A
             Byte[] buf = new Byte[1];
             Byte[] dataBuf = new Byte[60];
 
-            bool ret = new bool();
+            bool ret;
             string selectedItem = txtAppList.Text.Trim();
             if (selectedItem.Length == 0)
             {
@@ -293,7 +293,7 @@ namespace LorveLix.Chinese.ISO14443A
                         for (int i = 0; i < buf[0]; i++)
                         {
                             sID = str.Substring((i) * 6, 6);
-                            txtAppList.Items.Add(sID.ToString());
+                            txtAppList.Items.Add(sID);
                             if (i == 0)
                                 txtAppList.SelectedIndex = 0;
                         }
@@ -301,7 +301,7 @@ namespace LorveLix.Chinese.ISO14443A
                         for (int i = 0; i < buf[0]; i++)
                         {
                             sID = str.Substring((i) * 6, 6);
-                            comAppId.Items.Add(sID.ToString());
+                            comAppId.Items.Add(sID);
                             if (i == 0)
                                 comAppId.SelectedIndex = 0;
                         }
@@ -314,7 +314,7 @@ namespace LorveLix.Chinese.ISO14443A
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Message.ToString());
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -361,7 +361,7 @@ namespace LorveLix.Chinese.ISO14443A
                         for (int i = 0; i < buf[0]; i++)
                         {
                             sID = str.Substring((i) * 6, 6);
-                            txtAppList.Items.Add(sID.ToString());
+                            txtAppList.Items.Add(sID);
                             if (i == 0)
                                 txtAppList.SelectedIndex = 0;
                         }
@@ -369,7 +369,7 @@ namespace LorveLix.Chinese.ISO14443A
                         for (int i = 0; i < buf[0]; i++)
                         {
                             sID = str.Substring((i) * 6, 6);
-                            comAppId.Items.Add(sID.ToString());
+                            comAppId.Items.Add(sID);
                             if (i == 0)
                                 comAppId.SelectedIndex = 0;
                         }
@@ -383,16 +383,16 @@ namespace LorveLix.Chinese.ISO14443A
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Message.ToString());
+                MessageBox.Show(ex.Message);
             }
         }
 
         private void btnGetInfo_Click(object sender, EventArgs e)
         {
             Byte[] piccInfo = new Byte[1 + 32 + 1 + 1];
-            int moduleInfoLen = new int();
-            int atqaLen = new int();
-            int atsLen = new int();
+            int moduleInfoLen;
+            int atqaLen;
+            int atsLen;
 
             string str1 = "";
             string str2 = "";
@@ -420,7 +420,7 @@ namespace LorveLix.Chinese.ISO14443A
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Message.ToString());
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -563,20 +563,20 @@ namespace LorveLix.Chinese.ISO14443A
         /// </summary>       
         private void btnSetAppPwdAtrri_Click(object sender, EventArgs e)
         {
-            int[] iPerMmr;
-            iPerMmr = new int[4];
+            int[] keySettingBits;
+            keySettingBits = new int[4];
             if (cbAppPwdAtriChgble.Checked == true)
-                iPerMmr[0] = 1;
+                keySettingBits[0] = 1;
             if (ckADchkPwd.Checked == true)
-                iPerMmr[1] = 1;
+                keySettingBits[1] = 1;
             if (ckGetAppSetAtri.Checked == true)
-                iPerMmr[2] = 1;
+                keySettingBits[2] = 1;
             if (ckAppPwdChgble.Checked == true)
-                iPerMmr[3] = 1;
+                keySettingBits[3] = 1;
 
 
             string keyValue = Convert.ToString((int)nUDchgPwdNum.Value, 2);
-            string strAtrri = keyValue + iPerMmr[3].ToString() + iPerMmr[2].ToString() + iPerMmr[1].ToString() + iPerMmr[0].ToString();
+            string strAtrri = keyValue + keySettingBits[3].ToString() + keySettingBits[2].ToString() + keySettingBits[1].ToString() + keySettingBits[0].ToString();
             int iRet = CeReader.RFID_14443A.ISO14443A_Desfire_changeKeySetting(Convert.ToByte(strAtrri,2));
             if (iRet == 0)
             {
@@ -620,7 +620,7 @@ namespace LorveLix.Chinese.ISO14443A
                     {
                         if (p.fileType == CeReader.RFID_14443A.desfireFileType.StandardDataFile || p.fileType == CeReader.RFID_14443A.desfireFileType.BackupDataFile)
                         {
-                            cbFileId.Items.Add(sID.ToString());
+                            cbFileId.Items.Add(sID);
                             if (i == 0)
                                 cbFileId.SelectedIndex = 0;
                         }
@@ -640,13 +640,13 @@ namespace LorveLix.Chinese.ISO14443A
         private void btnDelFile_Click(object sender, EventArgs e)
         {
             string strCmbTestFileName = cbFileId.Text.Trim();
-            byte strFileID = Convert.ToByte(strCmbTestFileName, 16);
+            byte fileNo = Convert.ToByte(strCmbTestFileName, 16);
 
             Byte[] buf = new Byte[1];
             Byte[] fileIDs = new Byte[60];
 
             //删除支持的文件。
-            bool ret = CeReader.RFID_14443A.delFile(strFileID);
+            bool ret = CeReader.RFID_14443A.delFile(fileNo);
 
             if (ret)
             {
@@ -665,7 +665,7 @@ namespace LorveLix.Chinese.ISO14443A
                     for (int i = 0; i < buf[0]; i++)
                     {
                         sID = str.Substring((i) * 2, 2);
-                        cbFileId.Items.Add(sID.ToString());
+                        cbFileId.Items.Add(sID);
                         if (i == 0)
                             cbFileId.SelectedIndex = 0;
                     }
@@ -684,19 +684,17 @@ namespace LorveLix.Chinese.ISO14443A
         {
             try
             {
-                string textFileID = "";
 
                 string strCmbTestFileName = cbFileId.Text.Trim();
-                byte strFileID = Convert.ToByte(strCmbTestFileName, 16);
+                byte fileNo = Convert.ToByte(strCmbTestFileName, 16);
 
                 Byte[] buf = new Byte[17];
                 string dataType = "";
                 string encryType = "";
                 string fileSize1 = "";
-                string fileSize2 = "";
                 Byte[] fileSize = new Byte[4];
                 string textMsg = "";
-                bool ret = CeReader.RFID_14443A.getFileSetting(strFileID, buf);
+                bool ret = CeReader.RFID_14443A.getFileSetting(fileNo, buf);
                 if (ret)
                 {
                     if (buf[0] == 0x00)
@@ -789,7 +787,7 @@ namespace LorveLix.Chinese.ISO14443A
                     for (int i = 0; i < buf[0]; i++)
                     {
                         sID = str.Substring((i) * 2, 2);
-                        cbFileId.Items.Add(sID.ToString());
+                        cbFileId.Items.Add(sID);
                         if (i == 0)
                             cbFileId.SelectedIndex = 0;
                     }
@@ -906,7 +904,7 @@ namespace LorveLix.Chinese.ISO14443A
                 cmbRead1.SelectedItem = "0" + attribute.ReadPermissions;
                 cmbWrite1.SelectedItem = "0" + attribute.WritePermissions;
                 cmbReadWrite1.SelectedItem = "0" + attribute.ReadWritePermissions;
-                cmbUpData1.SelectedItem = "0" + attribute.Updata;
+                cmbUpData1.SelectedItem = "0" + attribute.ChangeSetting;
                 cmbEncryption1.SelectedIndex = (int)attribute.encryption;
                 textBox1.Text = attribute.FileSize.ToString();
             }
@@ -935,16 +933,16 @@ namespace LorveLix.Chinese.ISO14443A
                 string ReadPermissions = cmbRead1.Text.Trim();
                 string WritePermissions = cmbWrite1.Text.Trim();
                 string ReadWritePermissions = cmbReadWrite1.Text.Trim();
-                string Updata = cmbUpData1.Text.Trim();
+                string ChangeSetting = cmbUpData1.Text.Trim();
 
                 Byte nsReadPermissions = Convert.ToByte(ReadPermissions, 16);
                 Byte nsWritePermissions = Convert.ToByte(WritePermissions, 16);
                 Byte nsReadWritePermissions = Convert.ToByte(ReadWritePermissions, 16);
-                Byte nsUpdata = Convert.ToByte(Updata, 16);
+                Byte nsChangeSetting = Convert.ToByte(ChangeSetting, 16);
 
                 byte[] nsAccessRight = new byte[2];
 
-                nsAccessRight[0] = BitConverter.GetBytes((nsReadWritePermissions << 4 & 0xf0) | (nsUpdata & 0x0f))[0];
+                nsAccessRight[0] = BitConverter.GetBytes((nsReadWritePermissions << 4 & 0xf0) | (nsChangeSetting & 0x0f))[0];
                 nsAccessRight[1] = BitConverter.GetBytes((nsReadPermissions << 4 & 0xf0) | nsWritePermissions & 0x0f)[0];
 
                 bool ret = CeReader.RFID_14443A.ChangeFileSetting(fileNo, encryption, nsAccessRight);
@@ -1135,7 +1133,7 @@ namespace LorveLix.Chinese.ISO14443A
             cmbRead_ValuesFile_P.SelectedItem = "0" + attribute.ReadPermissions;
             cmbWrite_ValuesFile_P.SelectedItem = "0" + attribute.WritePermissions;
             cmbReadWrite_ValuesFile_P.SelectedItem = "0" + attribute.ReadWritePermissions;
-            cmbChange_ValuesFile_P.SelectedItem = "0" + attribute.Updata;
+            cmbChange_ValuesFile_P.SelectedItem = "0" + attribute.ChangeSetting;
             cmbValuesFileCommSet_P.SelectedIndex = (int)attribute.encryption;
             txtMinValue_P.Text = attribute.MinValue.ToString();
             txtMaxValue_P.Text = attribute.MaxValue.ToString();

@@ -408,7 +408,7 @@ namespace LorveLix.Chinese.ISO14443A
 			}
 			catch(Exception ee)
 			{
-				MessageBox.Show(ee.Message.ToString()); 
+				MessageBox.Show(ee.Message); 
 			}
 		}
 

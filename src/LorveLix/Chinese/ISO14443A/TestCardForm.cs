@@ -242,11 +242,11 @@ namespace LorveLix.Chinese.ISO14443A
             {
                 Byte[] tagid = new Byte[8];
                 CeReader.RFID_14443A.tagType controlType = CeReader.RFID_14443A.tagType.Unknow;
-                bool bol = CeReader.RFID_14443A.GetTagID(ref tagid, ref controlType);
+                bool success = CeReader.RFID_14443A.GetTagID(ref tagid, ref controlType);
 
                 this.labelSum.Text = Convert.ToString(Convert.ToInt32(this.labelSum.Text) + 1);
 
-                if (bol == true)
+                if (success == true)
                 {
                     if (this.textBoxRes.Text.Length > 1500)
                     {

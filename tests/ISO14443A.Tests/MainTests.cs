@@ -41,7 +41,7 @@ namespace ISO14443A.Tests
             {
                 Thread.CurrentThread.CurrentUICulture = new CultureInfo("zh-CN");
                 UIInfo.GetControlName("RFID_HF_14443A", "TestCardForm");
-                Assert.Equal(UIInfo.LanguageType.CN, UIInfo.languaeType);
+                Assert.Equal(UIInfo.LanguageType.CN, UIInfo.languageType);
                 Assert.Equal("读卡", new UIInfo.ControlName()["btnTest", "TestCardForm"]);
             }
             finally

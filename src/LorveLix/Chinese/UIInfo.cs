@@ -16,7 +16,7 @@ namespace LorveLix.Chinese
             CN
         };
 
-        public static LanguageType languaeType;
+        public static LanguageType languageType;
         private static Dictionary<string, string> texts = new Dictionary<string, string>();
 
         /// <summary>
@@ -24,7 +24,7 @@ namespace LorveLix.Chinese
         /// </summary>
         public static void GetControlName(string module, string form)
         {
-            languaeType = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName == "zh" ? LanguageType.CN : LanguageType.EN;
+            languageType = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName == "zh" ? LanguageType.CN : LanguageType.EN;
             XmlDocument doc = new XmlDocument();
             using (System.IO.Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("UIInfo.xml"))
             {
@@ -32,7 +32,7 @@ namespace LorveLix.Chinese
             }
             foreach (XmlElement control in doc.SelectNodes("/UIInfo/Module[@Name='" + module + "']/Form[@Name='" + form + "']/Control"))
             {
-                texts[form + "." + control.GetAttribute("Key")] = control.GetAttribute(languaeType.ToString());
+                texts[form + "." + control.GetAttribute("Key")] = control.GetAttribute(languageType.ToString());
             }
         }
 

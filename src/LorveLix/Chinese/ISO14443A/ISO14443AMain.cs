@@ -103,7 +103,7 @@ namespace LorveLix.Chinese.ISO14443A
 			buttonTest.Text=controlName["buttonTest","ISO14443AMain"];
 			buttonHelp.Text=controlName["buttonHelp","ISO14443AMain"];
 
-			if(UIInfo.languaeType==UIInfo.LanguageType.CN)
+			if(UIInfo.languageType==UIInfo.LanguageType.CN)
 			{
 				lblVersion.Location=new System.Drawing.Point(92,61);
 			}

@@ -217,7 +217,7 @@ namespace LorveLix.Chinese.ISO14443A
 		private System.Windows.Forms.Label label43;
 
 		/// <summary>
-		/// Die verwendeten Ressourcen bereinigen.
+		/// Clean up any resources being used.
 		/// </summary>
 		protected override void Dispose(bool disposing)
 		{

@@ -241,7 +241,7 @@ namespace LorveLix.Chinese.ISO14443A
             this.tabPage8.SuspendLayout();
             this.tabPage10.SuspendLayout();
             this.panel2.SuspendLayout();
-            base.SuspendLayout();
+            this.SuspendLayout();
             tabPage5.Controls.Add(this.txtAddFileStatus);
             tabPage5.Controls.Add(this.label34);
             tabPage5.Controls.Add(this.cbCommSet);
@@ -1991,19 +1991,19 @@ namespace LorveLix.Chinese.ISO14443A
             this.label52.Name = "label52";
             this.label52.Size = new System.Drawing.Size(30, 0x10);
             this.label52.Text = "写权";
-            base.AutoScaleDimensions = new SizeF(96f, 96f);
+            this.AutoScaleDimensions = new SizeF(96f, 96f);
             this.AutoScaleMode = AutoScaleMode.Dpi;
             this.AutoScroll = true;
             this.BackColor = SystemColors.MenuText;
-            base.ClientSize = new System.Drawing.Size(0xee, 270);
-            base.Controls.Add(this.tabDesPicc);
-            base.Controls.Add(this.btnGetUID);
-            base.Controls.Add(this.textDesUid);
-            base.MaximizeBox = false;
-            base.MinimizeBox = false;
-            base.Name = "Mifare_Desfire";
+            this.ClientSize = new System.Drawing.Size(0xee, 270);
+            this.Controls.Add(this.tabDesPicc);
+            this.Controls.Add(this.btnGetUID);
+            this.Controls.Add(this.textDesUid);
+            this.MaximizeBox = false;
+            this.MinimizeBox = false;
+            this.Name = "Mifare_Desfire";
             this.Text = "Mifare_Desfire";
-            base.Load += new System.EventHandler(this.Mifare_Desfire_Load);
+            this.Load += new System.EventHandler(this.Mifare_Desfire_Load);
             tabPage5.ResumeLayout(false);
             this.tabDesPicc.ResumeLayout(false);
             this.tabPicc.ResumeLayout(false);
@@ -2027,7 +2027,7 @@ namespace LorveLix.Chinese.ISO14443A
             this.tabPage8.ResumeLayout(false);
             this.tabPage10.ResumeLayout(false);
             this.panel2.ResumeLayout(false);
-            base.ResumeLayout(false);
+            this.ResumeLayout(false);
         }
     }
 }

@@ -925,7 +925,7 @@ namespace CeReader
         public static bool M1_WriteData(int sector, int block, byte[] dataW)
         {
 
-            if (sector < 0 || sector > 40)
+            if (sector < 0 || sector >= 40)
             {
                 return false;
             }
@@ -965,7 +965,7 @@ namespace CeReader
         /// <returns></returns>
         public static bool M1_ReadData(int sector, int block, ref byte[] dataInBlock)
         {
-            if (sector < 0 || sector > 40)
+            if (sector < 0 || sector >= 40)
             {
                 return false;
             }

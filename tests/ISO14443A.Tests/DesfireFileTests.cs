@@ -61,6 +61,27 @@ namespace ISO14443A.Tests
         }
 
         [Fact]
+        public void MissingSizeOrFileNoIsReported_GetChoosesTheFirstDataFile()
+        {
+            using (Mifare_Desfire form = OpenApp())
+            {
+                AddDataFile(form, "03", "");
+                Assert.Equal(new[] { "Please enter the file size!" }, Messages());
+                Page(form, 1, "tabControl5", 1);
+                Click(form, "btnDelFile");
+                Assert.Equal(new[] { "Please select the file number!" }, Messages());
+                Click(form, "btnGetFileAttri");
+                Assert.Single(Messages());
+
+                Assert.True(RFID_14443A.AddValueFile(1, 0, new byte[] { 0xEE, 0xEE }, 0, 10, 0));
+                AddDataFile(form, "03", "8");
+                Page(form, 1, "tabControl5", 1);
+                Click(form, "btnGetFiles");
+                Assert.Equal("03", Text(form, "cbFileId"));
+            }
+        }
+
+        [Fact]
         public void DataFileCreatedWrittenAndReadBack_ItsPropertyChanges()
         {
             using (Mifare_Desfire form = OpenApp())

@@ -139,6 +139,25 @@ namespace ISO14443A.Tests
         }
 
         [Fact]
+        public void ShortAppIdAndNonHexAppKeyAreReported()
+        {
+            using (Mifare_Desfire form = Open())
+            {
+                AddApp(form, "0A0B", "1");
+                Assert.Single(Messages());
+                Assert.Empty(Get<ComboBox>(form, "txtAppList").Items);
+
+                AddApp(form, "A1B2C3", "1");
+                Page(form, 1, "tabControl5", 0);
+                Get<ComboBox>(form, "comAppId").SelectedItem = "A1B2C3";
+                Set(form, "txtAppPwd", "XYZ");
+                Click(form, "btnChkAppPwd");
+                Assert.Single(Messages());
+                Assert.False(Get<Button>(form, "btnGetAppPwdAtrri").Enabled);
+            }
+        }
+
+        [Fact]
         public void ApplicationChosenOnAppOpeTabIsVerified_ItsKeyChangeTakes()
         {
             using (Mifare_Desfire form = Open())

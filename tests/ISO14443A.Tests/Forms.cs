@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
@@ -11,6 +12,17 @@ namespace ISO14443A.Tests
     /// <summary>Drives the program's forms as a user would, on the device stand-in's card.</summary>
     static class Forms
     {
+        /// <summary>The modal forms and message boxes that the last Click or Raise answered.</summary>
+        public static readonly List<Form> Answered = new List<Form>();
+
+        /// <summary>The texts of the message boxes that the last Click or Raise answered.</summary>
+        public static string[] Messages()
+        {
+            FieldInfo text = typeof(MessageBox).GetNestedType("MessageBoxForm", BindingFlags.NonPublic)
+                .GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+            return Answered.Where(text.DeclaringType.IsInstanceOfType).Select(box => (string)text.GetValue(box)).ToArray();
+        }
+
         /// <summary>Puts a new card of this kind in the stand-in's field.</summary>
         public static void Card(string kind)
         {
@@ -48,6 +60,7 @@ namespace ISO14443A.Tests
 
         static void Answering(Form form, Action act)
         {
+            Answered.Clear();
             Timer timer = new Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
@@ -55,6 +68,7 @@ namespace ISO14443A.Tests
                 {
                     if (open != form && open.Modal)
                     {
+                        if (!Answered.Contains(open)) Answered.Add(open);
                         open.DialogResult = DialogResult.OK;
                     }
                 }

@@ -1,4 +1,5 @@
 using System.Globalization;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using LorveLix.Chinese;
@@ -30,6 +31,10 @@ namespace ISO14443A.Tests
                 Assert.Equal("Help", help.Text);
                 Assert.Contains("FFFFFFFFFFFF", Text(help, "txtHelp"));
                 help.Close();
+
+                Click(main, "buttonTest");
+                Assert.IsType<TestCardForm>(Answered.Single());
+                Assert.True(Answered.Single().IsDisposed);
             }
         }
 

@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using CeReader;
 using LorveLix.Chinese.ISO14443A;
 using Xunit;
 using static ISO14443A.Tests.Forms;
@@ -27,7 +28,7 @@ namespace ISO14443A.Tests
                 Assert.StartsWith("ID: 5A3C912E\r\nType: S50\r\nAuthentication succeeded.", Text(form, "textBoxRes"));
 
                 Click(form, "btnRead");
-                Assert.EndsWith("\r\n00112233445566778899AABBCCDDEEFF", Text(form, "textBoxRes"));
+                Assert.EndsWith("\r\nSector: 1  Block: 2 data:\r\n00112233445566778899AABBCCDDEEFF", Text(form, "textBoxRes"));
             }
         }
 
@@ -78,7 +79,20 @@ namespace ISO14443A.Tests
                 Set(form, "textBoxKey", "FFFF");
                 Click(form, "btnRead");
                 Assert.DoesNotContain("Authentication", Text(form, "textBoxRes"));
+                Assert.Equal(new[] { "The key must be 12 hexadecimal digits!" }, Messages());
             }
+        }
+
+        [Fact]
+        public void SectorFortyIsRefused_ThoughTheSectorItWouldMapToIsUnlocked()
+        {
+            Card("S70");
+            byte[] data = new byte[1];
+            RFID_14443A.tagType type = RFID_14443A.tagType.Unknow;
+            Assert.True(RFID_14443A.GetTagID(ref data, ref type));
+            Assert.True(RFID_14443A.VerifySector(34, "FFFFFFFFFFFF", RFID_14443A.KeyType.TypeA));
+            Assert.False(RFID_14443A.M1_ReadData(40, 0, ref data));
+            Assert.False(RFID_14443A.M1_WriteData(40, 0, new byte[16]));
         }
     }
 }

@@ -68,12 +68,14 @@ namespace LorveLix.Chinese.ISO14443A
 		{
 			TestCardForm TestCard = new TestCardForm ();
 			TestCard.ShowDialog ();
+			TestCard.Dispose ();
 		}
 
 		private void buttonM1_Click(object sender, System.EventArgs e)
 		{
 			Mifare_One m =  new Mifare_One ();
 			m.ShowDialog ();		
+			m.Dispose ();
 		}
 
 		private void buttonHelp_Click(object sender, System.EventArgs e)
@@ -86,6 +88,7 @@ namespace LorveLix.Chinese.ISO14443A
 		{
 			ultra_light ULT = new ultra_light ();
 			ULT.ShowDialog ();		
+			ULT.Dispose ();
 		}
 
 		private void lblVersion_ParentChanged(object sender, EventArgs e)
@@ -118,6 +121,7 @@ namespace LorveLix.Chinese.ISO14443A
 		{
 			Mifare_Desfire Desfire = new Mifare_Desfire();
 			Desfire.ShowDialog ();		
+			Desfire.Dispose ();
 		}
 
 		protected override void Dispose(bool disposing)

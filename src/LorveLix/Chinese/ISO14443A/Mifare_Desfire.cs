@@ -333,19 +333,19 @@ namespace LorveLix.Chinese.ISO14443A
             string strSet = txtCommSetting.Text.Trim();
             string[] asTemp = new string[3];
             Byte[] appID = new Byte[3];
-            for (int i = 0; i < 3; i++)
-            {
-                asTemp[i] = strAppId.Substring(i * 2, 2);
-                appID[i] = Convert.ToByte(asTemp[i], 16);
-            }
-            byte keys = Convert.ToByte(strKeys, 16);
-            byte comSet = Convert.ToByte(strSet, 16);
-
-            Byte[] buf = new Byte[1];
-            Byte[] dataBuf = new Byte[60];
-
             try
             {
+                for (int i = 0; i < 3; i++)
+                {
+                    asTemp[i] = strAppId.Substring(i * 2, 2);
+                    appID[i] = Convert.ToByte(asTemp[i], 16);
+                }
+                byte keys = Convert.ToByte(strKeys, 16);
+                byte comSet = Convert.ToByte(strSet, 16);
+
+                Byte[] buf = new Byte[1];
+                Byte[] dataBuf = new Byte[60];
+
                 bool bRet = CeReader.RFID_14443A.addApp(appID, comSet, keys);
                 if (bRet == true)
                 {
@@ -494,8 +494,8 @@ namespace LorveLix.Chinese.ISO14443A
                 }
 
             }
-            catch
-            { }
+            catch (Exception ex)
+            { MessageBox.Show(ex.Message); }
 
         }
 
@@ -621,7 +621,7 @@ namespace LorveLix.Chinese.ISO14443A
                         if (p.fileType == CeReader.RFID_14443A.desfireFileType.StandardDataFile || p.fileType == CeReader.RFID_14443A.desfireFileType.BackupDataFile)
                         {
                             cbFileId.Items.Add(sID);
-                            if (i == 0)
+                            if (cbFileId.Items.Count == 1)
                                 cbFileId.SelectedIndex = 0;
                         }
                     }      
@@ -639,6 +639,11 @@ namespace LorveLix.Chinese.ISO14443A
         /// </summary>    
         private void btnDelFile_Click(object sender, EventArgs e)
         {
+            if (cbFileId.Text == "")
+            {
+                MessageBox.Show("Please select the file number!");
+                return;
+            }
             string strCmbTestFileName = cbFileId.Text.Trim();
             byte fileNo = Convert.ToByte(strCmbTestFileName, 16);
 
@@ -729,9 +734,9 @@ namespace LorveLix.Chinese.ISO14443A
                 else
                     appMsgBox.Text = "Property getting failed!";
             }
-            catch
+            catch (Exception ex)
             {
-
+                MessageBox.Show(ex.Message);
             }
 
         }
@@ -756,7 +761,12 @@ namespace LorveLix.Chinese.ISO14443A
             string ReadWritePermissions = cbWRright.Text.Trim();
             string ChangeSetting = cbChgSetting.Text.Trim();
 
-            uint nsFileSize = UInt32.Parse(fileSize);
+            uint nsFileSize;
+            if (!UInt32.TryParse(fileSize, out nsFileSize))
+            {
+                MessageBox.Show("Please enter the file size!");
+                return;
+            }
             Byte nsFileId = Convert.ToByte(fileID, 16);
             Byte[] nsCommSet = BitConverter.GetBytes(cbCommSet.SelectedIndex);
             Byte[] nsAccessRight = new Byte[2];

@@ -443,7 +443,7 @@ namespace LorveLix.Chinese.ISO14443A
 
 						if(success)
 						{
-							textBoxRes.Text = textBoxRes.Text + "\r\n"+controlName["lblSector","Mifare_One"]+ comboBoxSector.SelectedIndex + comboBoxBlock.SelectedIndex+controlName["MSG_19","Mifare_One"]+"\r\n"+BitConverter.ToString(sTagID, 0, sTagID.Length).Replace("-","");  
+							textBoxRes.Text = textBoxRes.Text + "\r\n"+controlName["MSG_9_2","Mifare_One"]+ comboBoxSector.SelectedIndex + controlName["MSG_10","Mifare_One"] + comboBoxBlock.SelectedIndex+controlName["MSG_19","Mifare_One"]+"\r\n"+BitConverter.ToString(sTagID, 0, sTagID.Length).Replace("-","");  
 						}
 						else
 						{
@@ -474,7 +474,6 @@ namespace LorveLix.Chinese.ISO14443A
 		{
 			if(key.Length!=12)
 			{
-				MessageBox.Show(controlName["MSG_21","Mifare_One"]);
 				return false;
 			}
 			else
